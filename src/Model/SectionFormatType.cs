@@ -1,0 +1,10 @@
+namespace SelfPrintClient.Model
+{
+    public enum SectionFormatType
+    {
+        Team,
+        KnockOut,
+        SwissTeam,
+        Pair
+    }
+}
