@@ -593,12 +593,11 @@ namespace SelfPrintClient.Model
                 labelColor = Brushes.Red;
                 return false;
             }
-            // A print is refused until every board is finished. The message reports finishCount -
-            // number; for example, with 12 expected and 9 finished the count shown is the signed
-            // difference 3.
+            // A print is refused until every board is finished. The message reports the boards
+            // not yet played, number - finishCount: with 12 expected and 9 finished it shows 3.
             if (finishCount != number)
             {
-                message = SelfPrintClient.App_LocalResources.MainStr.Have + (finishCount - number) + SelfPrintClient.App_LocalResources.MainStr.NotPlay;
+                message = SelfPrintClient.App_LocalResources.MainStr.Have + (number - finishCount) + SelfPrintClient.App_LocalResources.MainStr.NotPlay;
                 labelColor = Brushes.Gold;
                 return false;
             }
@@ -663,7 +662,7 @@ namespace SelfPrintClient.Model
             }
             if (finishCount != number)
             {
-                message = SelfPrintClient.App_LocalResources.MainStr.Have + (finishCount - number) + SelfPrintClient.App_LocalResources.MainStr.NotPlay;
+                message = SelfPrintClient.App_LocalResources.MainStr.Have + (number - finishCount) + SelfPrintClient.App_LocalResources.MainStr.NotPlay;
                 labelColor = Brushes.Gold;
                 return false;
             }
@@ -719,7 +718,7 @@ namespace SelfPrintClient.Model
             }
             if (finishCount != number)
             {
-                message = SelfPrintClient.App_LocalResources.MainStr.Have + (finishCount - number) + SelfPrintClient.App_LocalResources.MainStr.NotPlay;
+                message = SelfPrintClient.App_LocalResources.MainStr.Have + (number - finishCount) + SelfPrintClient.App_LocalResources.MainStr.NotPlay;
                 labelColor = Brushes.Gold;
                 return false;
             }
