@@ -41,7 +41,6 @@ namespace SelfPrintClient.Model
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(string.Format("http://{0}:{1}/{2}", setting.IP, setting.Port, name));
                 request.Method = "POST";
                 request.ContentType = "application/json; charset=utf-8";
-                request.Timeout = 10000;
                 byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(args));
                 using (Stream stream = request.GetRequestStream())
                     stream.Write(body, 0, body.Length);
