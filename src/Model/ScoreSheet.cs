@@ -291,11 +291,11 @@ namespace SelfPrintClient.Model
                         totalIMPs = new ReportParameter("vpAndTotalIMP", SelfPrintClient.App_LocalResources.ReportScoreCardString.vpAndTotalIMP);
                     }
                     // Knockout sheets hide the running total only on the first segment when
-                    // neither side has a carry-over, because the total would then equal this
-                    // segment's score and add nothing.
-                    if (Param.SegNO == 1
-                            && BasicInfo.HomeTotalCarryOver == 0
-                            && BasicInfo.VisitingTotalCarryOver == 0)
+                    // neither side has a carry-over of the kind in that total (board-a-match or
+                    // IMP), because the total would then equal this segment's score and add nothing.
+                    if (Param.SegNO == 1 && (Param.TeamScoreMethod == TeamScoreMethodType.Board_A_Match
+                            ? BasicInfo.HomeTotalCarryOverBAM == 0 && BasicInfo.VisitingTotalCarryOverBAM == 0
+                            : BasicInfo.HomeTotalCarryOver == 0 && BasicInfo.VisitingTotalCarryOver == 0))
                         isHideTotalIMP = true;
                 }
                 else
