@@ -51,6 +51,9 @@ namespace SelfPrintClient.Model {
 			Export(report);
 
 			Print();
+			// Print runs the whole job before it returns, so the page files can be closed here.
+			foreach (Stream stream in m_streams)
+				stream.Close();
 		}
 
 		private void Export(LocalReport report) {
@@ -90,9 +93,10 @@ namespace SelfPrintClient.Model {
 		}
 
 		private void PrintPage(object sender, PrintPageEventArgs ev) {
-			Metafile pageImage = new Metafile(m_streams[m_currentPageIndex]);
-			// 830 by 1173 is A4 in hundredths of an inch, the unit Graphics uses when printing.
-			ev.Graphics.DrawImage(pageImage, 0, 0, 830, 1173);
+			using (Metafile pageImage = new Metafile(m_streams[m_currentPageIndex])) {
+				// 830 by 1173 is A4 in hundredths of an inch, the unit Graphics uses when printing.
+				ev.Graphics.DrawImage(pageImage, 0, 0, 830, 1173);
+			}
 
 			m_currentPageIndex++;
 			// Printing stops once every rendered page stream has been drawn.
