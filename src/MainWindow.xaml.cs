@@ -97,6 +97,8 @@ namespace SelfPrintClient
             else
                 MessageBox.Show(App_LocalResources.MainStr.UnConnect, "", MessageBoxButton.OK, MessageBoxImage.Warning);
 
+            // The title is set afresh, so SetTitleAndLanguage adds only the current tour name.
+            Model.AssemblyUtil.SetWindowTitle(this, App_LocalResources.MainStr.MainTitle);
             SetTitleAndLanguage();
         }
 
@@ -120,8 +122,8 @@ namespace SelfPrintClient
                 SendPrint(e.Argument.ToString());
         }
         /// <summary>
-        /// After a cancel or error, the rest of the queue waits until the next Return or P key
-        /// calls Consume.
+        /// After a cancel, the rest of the queue waits until the next Return or P key calls
+        /// Consume. An error is logged and shown, and the queue goes on.
         /// </summary>
         private void bgWorker_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
@@ -131,7 +133,8 @@ namespace SelfPrintClient
             }
             else if (e.Error != null)
             {
-                return;
+                PrimeLog.LogUtil.WriteLog(PrimeLog.LogType.error, string.Format("{0}\r\n{1}", e.Error.Message, e.Error.StackTrace));
+                SetLabelContentAndColor(this.lScoreCard, App_LocalResources.MainStr.ProcessError, Brushes.Red);
             }
 
             Consume();
