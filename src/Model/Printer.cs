@@ -13,10 +13,10 @@ namespace SelfPrintClient.Model {
 
 	public class Printer {
 		/// <summary>
-		/// Single shared instance created on first use by GetPinter. The creation is not locked, so
+		/// Single shared instance created on first use by GetPrinter. The creation is not locked, so
 		/// calls should stay on one thread.
 		/// </summary>
-		private static Printer p { get; set; }
+		private static Printer Instance { get; set; }
 
 		private IList<Stream> m_streams = new List<Stream>();
 
@@ -30,11 +30,11 @@ namespace SelfPrintClient.Model {
 			printDoc.PrintController = new StandardPrintController();
 		}
 
-		static public Printer GetPinter() {
-			if (p == null) {
-				p = new Printer();
+		static public Printer GetPrinter() {
+			if (Instance == null) {
+				Instance = new Printer();
 			}
-			return p;
+			return Instance;
 		}
 
 		public void PrintReport(LocalReport report) {

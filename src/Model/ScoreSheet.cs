@@ -567,7 +567,7 @@ namespace SelfPrintClient.Model
                 return false;
             }
             // The self-test prints without any server check and does not raise the print count.
-            Printer.GetPinter().PrintReport(testScoreSheet.Report);
+            Printer.GetPrinter().PrintReport(testScoreSheet.Report);
             message = SelfPrintClient.App_LocalResources.MainStr.PrintScoreCardComplete;
             labelColor = Brushes.Gold;
             return true;
@@ -629,7 +629,7 @@ namespace SelfPrintClient.Model
             // The print runs before the server count is raised. If PrintCountAdd fails, the sheet
             // has still printed and true is returned; the failure is only logged, so that print
             // does not count toward the limit.
-            Printer.GetPinter().PrintReport(scoreSheet.Report);
+            Printer.GetPrinter().PrintReport(scoreSheet.Report);
             message = SelfPrintClient.App_LocalResources.MainStr.PrintScoreCardComplete;
             labelColor = Brushes.Gold;
             // The key sent here must match the one used by GetFinishBoardNumber above, including
@@ -690,7 +690,7 @@ namespace SelfPrintClient.Model
             }
             // The pair and board-a-match paths never call PrintCountAdd, so the print limit they
             // check is not raised by this client.
-            Printer.GetPinter().PrintReport(scoreSheet.Report);
+            Printer.GetPrinter().PrintReport(scoreSheet.Report);
             message = SelfPrintClient.App_LocalResources.MainStr.PrintScoreCardComplete;
             labelColor = Brushes.Gold;
             return true;
@@ -748,7 +748,7 @@ namespace SelfPrintClient.Model
                 return false;
             }
 
-            Printer.GetPinter().PrintReport(scoreSheet.Report);
+            Printer.GetPrinter().PrintReport(scoreSheet.Report);
             message = SelfPrintClient.App_LocalResources.MainStr.PrintScoreCardComplete;
             labelColor = Brushes.Gold;
             return true;

@@ -35,7 +35,7 @@ namespace SelfPrintClient.Tests
         /// </summary>
         internal static string PrintedPage(ScoreSheet sheet, string page)
         {
-            Printer.GetPinter().PrintReport(sheet.Report);
+            Printer.GetPrinter().PrintReport(sheet.Report);
             using (FileStream stream = new FileStream(page + ".emf", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (MemoryStream bytes = new MemoryStream())
             {
