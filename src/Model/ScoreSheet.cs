@@ -95,10 +95,8 @@ namespace SelfPrintClient.Model
             List<BoardInfo> containerData = BoardInfo.GetTableBoards(this.Table.OpenBoards, this.Table.CloseBoards);
             // Each build creates a new container and binding source, so a ScoreSheet holds only
             // the data of the report it last built.
-            mform_components = null;
             mform_components = new System.ComponentModel.Container();
             Microsoft.Reporting.WinForms.ReportDataSource reportDataSource = new Microsoft.Reporting.WinForms.ReportDataSource();
-            ProductBindingSource = null;
             ProductBindingSource = new BindingSource(mform_components);
             ((System.ComponentModel.ISupportInitialize)(this.ProductBindingSource)).BeginInit();
             // "DataSet1" must match the dataset name inside each embedded RDLC. The binding source
@@ -120,10 +118,8 @@ namespace SelfPrintClient.Model
         private void InitReportPair()
         {
             Report = new Microsoft.Reporting.WinForms.LocalReport();
-            mform_components = null;
             mform_components = new System.ComponentModel.Container();
             Microsoft.Reporting.WinForms.ReportDataSource reportDataSource = new Microsoft.Reporting.WinForms.ReportDataSource();
-            ProductBindingSource = null;
             ProductBindingSource = new BindingSource(mform_components);
             ((System.ComponentModel.ISupportInitialize)(this.ProductBindingSource)).BeginInit();
             reportDataSource.Name = "DataSet1";
@@ -141,10 +137,8 @@ namespace SelfPrintClient.Model
         private void InitReportBAM()
         {
             this.Report = new Microsoft.Reporting.WinForms.LocalReport();
-            mform_components = null;
             mform_components = new System.ComponentModel.Container();
             Microsoft.Reporting.WinForms.ReportDataSource reportDataSource = new Microsoft.Reporting.WinForms.ReportDataSource();
-            ProductBindingSource = null;
             ProductBindingSource = new BindingSource(mform_components);
             ((System.ComponentModel.ISupportInitialize)(this.ProductBindingSource)).BeginInit();
             reportDataSource.Name = "DataSet1";
@@ -587,7 +581,7 @@ namespace SelfPrintClient.Model
             // One server call returns the expected board count plus the finished count, printHand,
             // the limit flag and both print counters. A null count means the query failed.
             int? number = WebServiceUtil.GetFinishBoardNumber(param.SectionID, param.RoundNO, param.SegNO, param.TableNO, param.IsHomeTeam, out finishCount, out printHand, out isMax, out printCount, out maxPrintCount);
-            if (!number.HasValue||!number.HasValue)
+            if (!number.HasValue)
             {
                 message = SelfPrintClient.App_LocalResources.MainStr.SelectError;
                 labelColor = Brushes.Red;
@@ -654,7 +648,7 @@ namespace SelfPrintClient.Model
             bool isMax;
             int maxPrintCount, printCount;
             int? number = WebServiceUtil.GetFinishBoardNumberPair(param.SectionID, param.PairPrintRounds, param.TeamNO, out finishCount, out printHand, out isMax, out printCount, out maxPrintCount);
-            if (!number.HasValue|| !number.HasValue)
+            if (!number.HasValue)
             {
                 message = SelfPrintClient.App_LocalResources.MainStr.SelectError;
                 labelColor = Brushes.Red;
