@@ -92,7 +92,7 @@ namespace SelfPrintClient.Model {
 				if (VisitingBAMIMP == 0)
 					return "";
 				else
-					return VisitingBAMIMP.ToString("#####0.##");
+					return VisitingBAMIMP.ToString("####0.##");
 			}
 		}
 

@@ -350,11 +350,9 @@ namespace SelfPrintClient.Model
                     // leaves those cells blank rather than printing 0. Penalties get a leading
                     // minus because they are stored as positive amounts.
                     homeAdjText = this.BasicInfo.HomeAdjustBAM == 0 ? "" : this.BasicInfo.HomeAdjustBAM.ToString("####0.##");
-                    // This pattern has one fewer leading "#" than the home value; in .NET optional
-                    // "#" digits do not limit the integer part, so the printed text is the same.
-                    visitAdjText = this.BasicInfo.VisitingAdjustBAM == 0 ? "" : this.BasicInfo.VisitingAdjustBAM.ToString("###0.##");
-                    homePunishText = this.BasicInfo.HomePenaltyBAM == 0 ? "" : "-" + this.BasicInfo.HomePenaltyBAM.ToString("###0.##");
-                    visitPunishText = this.BasicInfo.VisitingPenaltyBAM == 0 ? "" : "-" + this.BasicInfo.VisitingPenaltyBAM.ToString("###0.##");
+                    visitAdjText = this.BasicInfo.VisitingAdjustBAM == 0 ? "" : this.BasicInfo.VisitingAdjustBAM.ToString("####0.##");
+                    homePunishText = this.BasicInfo.HomePenaltyBAM == 0 ? "" : "-" + this.BasicInfo.HomePenaltyBAM.ToString("####0.##");
+                    visitPunishText = this.BasicInfo.VisitingPenaltyBAM == 0 ? "" : "-" + this.BasicInfo.VisitingPenaltyBAM.ToString("####0.##");
                 }
                 else
                 {
