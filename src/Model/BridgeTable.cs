@@ -81,9 +81,9 @@ namespace SelfPrintClient.Model {
 
 			// Only open-room records carry the IMPs for the match, so only they are summed here;
 			// the adjustments passed in are the starting totals.
-			foreach (var strB in this.OpenBoards) {
-				HomeIMPs += strB.HomeIMP;
-				VisitingIMPs += strB.VisitingIMP;
+			foreach (var board in this.OpenBoards) {
+				HomeIMPs += board.HomeIMP;
+				VisitingIMPs += board.VisitingIMP;
 			}
 
 

@@ -22,7 +22,7 @@ namespace SelfPrintClient.Model {
 
 		public int EWScore { get; set; }
 
-		public string strEwScore => EWScore == 0 ? "" : EWScore.ToString();
+		public string StrEWScore => EWScore == 0 ? "" : EWScore.ToString();
 
 		public int HomeIMP { get; set; }
 
