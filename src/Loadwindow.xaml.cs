@@ -40,9 +40,8 @@ namespace SelfPrintClient
 
             Model.TourInfo tour = null;
             Model.DataSetting setting = null;
-            bool connectSuccess = false;
 
-            connectSuccess = Model.WebServiceUtil.ConnectToServer(out tour, out setting);
+            bool connectSuccess = Model.WebServiceUtil.ConnectToServer(out tour, out setting);
        
             // These are written on the worker thread. RunWorkerCompleted reads them on the UI
             // thread after DoWork has returned.

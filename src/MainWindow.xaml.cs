@@ -83,9 +83,8 @@ namespace SelfPrintClient
         {
             Model.TourInfo tour = null;
             Model.DataSetting setting = null;
-            bool connectSuccess = false;
 
-            connectSuccess = Model.WebServiceUtil.ConnectToServer(out tour, out setting);
+            bool connectSuccess = Model.WebServiceUtil.ConnectToServer(out tour, out setting);
 
             // Tour and Setting are replaced by what the call returned, also when it reports
             // failure.
@@ -119,7 +118,7 @@ namespace SelfPrintClient
             if (teamid == PrintTestStr)
                 SendPrintTest();
             else
-                SendPrint(e.Argument.ToString());
+                SendPrint(teamid);
         }
         /// <summary>
         /// After a cancel, the rest of the queue waits until the next Return or P key calls
@@ -168,7 +167,7 @@ namespace SelfPrintClient
         }
         #endregion
 
-        #region Valiate Enter
+        #region Validate Enter
 
         /// <summary>
         /// A leading "T" or "t" means a team ID, and the rest must parse as int: "T12" gives "12".
@@ -197,8 +196,7 @@ namespace SelfPrintClient
                     pType = Model.RequestParamType.TeamID;
 
                     int num = 0;
-                    bool isNumber = int.TryParse(param, out num);
-                    if (!isNumber)
+                    if (!int.TryParse(param, out num))
                     {
                         SetLabelContentAndColor(this.lScoreCard, App_LocalResources.MainStr.BarCodeError, Brushes.Gold);
                         SetLabelContentAndColor(this.lHand, "", Brushes.Gold);
